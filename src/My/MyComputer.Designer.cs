@@ -1,0 +1,15 @@
+namespace SendToRecycleBin.My {
+    
+    
+    [System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "8.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    internal class MyComputer : global::Microsoft.VisualBasic.Devices.Computer {
+
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        [System.Diagnostics.DebuggerHiddenAttribute()]
+        public MyComputer() : 
+                base() {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace SendToRecycleBin.My {
+    
+    [System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "8.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal sealed class MySettings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static MySettings defaultInstance = ((MySettings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new MySettings())));
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Diagnostics.DebuggerStepThroughAttribute()]
+        public MySettings() {
+        }
+        
+        public static MySettings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+    }
+}
