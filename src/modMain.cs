@@ -25,8 +25,9 @@ namespace SendToRecycleBin
 				{
 					try
 					{
-						// Recycle the file.
-						My.MyProject.Computer.FileSystem.DeleteFile(s, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+						// Recycle the file. The FileIO call is the one that Computer.FileSystem.DeleteFile
+						// forwards to; Mono's Computer.FileSystem.DeleteFile wrongly deletes a directory.
+						Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(s, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
 						// Providing Debug-Feedback sometimes helps...
 						Console.WriteLine("Deleted file: " + s);
 					}
@@ -72,9 +73,17 @@ namespace SendToRecycleBin
 					string sMask = s.Substring(s.LastIndexOf("\\") + 1);
 
 					// GetFiles throws if sDirectory does not exist or if the mask holds path
-					// separators, and nothing here catches that, so one bad wildcard argument ends
-					// the whole run.
-					string[] sFoundFiles = System.IO.Directory.GetFiles(sDirectory, sMask);
+					// separators; that is reported and the next argument is handled.
+					string[] sFoundFiles;
+					try
+					{
+						sFoundFiles = System.IO.Directory.GetFiles(sDirectory, sMask);
+					}
+					catch (Exception ex)
+					{
+						Console.WriteLine("Error finding files: " + s + " (" + ex.Message + ")");
+						continue;
+					}
 					// Check if there are any files found
 					if (sFoundFiles.Length > 0)
 					{
@@ -82,8 +91,8 @@ namespace SendToRecycleBin
 						{
 							try
 							{
-								// Recycle the file.
-								My.MyProject.Computer.FileSystem.DeleteFile(foundFile, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+								// Recycle the file (FileIO call for Mono, as above).
+								Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(foundFile, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
 								// Providing Debug-Feedback sometimes helps...
 								Console.WriteLine("Deleted file: " + foundFile);
 							}
