@@ -39,8 +39,9 @@ namespace SendToRecycleBin
 				}
 				else if (System.IO.Directory.Exists(s))
 				{
-					// If the user includes a trailing backslash, remove it.
-					if (s.EndsWith("\\"))
+					// If the user includes a trailing backslash, remove it, but not from a root such as
+					// "C:\", as "C:" alone is the current folder on that drive.
+					if (s.EndsWith("\\") && s != System.IO.Path.GetPathRoot(s))
 					{
 						// Rip the backslash out of the name.
 						int iLength;
@@ -69,6 +70,8 @@ namespace SendToRecycleBin
 
 					// Get the directory in which we will be looking for files
 					string sDirectory = s.Substring(0, s.LastIndexOf("\\"));
+					// A root such as "C:\" keeps its backslash, as above.
+					if (sDirectory + "\\" == System.IO.Path.GetPathRoot(sDirectory + "\\")) sDirectory += "\\";
 					// Get the search criteria (this will be like "*.txt")
 					string sMask = s.Substring(s.LastIndexOf("\\") + 1);
 
