@@ -44,10 +44,8 @@ namespace SendToRecycleBin
 					if (s.EndsWith("\\") && s != System.IO.Path.GetPathRoot(s))
 					{
 						// Rip the backslash out of the name.
-						int iLength;
-						iLength = s.Length - 1;
 						// Only one trailing backslash is removed, so "C:\Temp\" becomes "C:\Temp".
-						s = s.Substring(0, iLength);
+						s = s.Substring(0, s.Length - 1);
 					}
 					try
 					{
